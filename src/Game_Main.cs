@@ -107,7 +107,7 @@ public class Game_Main : Photon.MonoBehaviour {
 	void Update () {
 		// Pause applies to single-player only, and is blocked during the countdown and the
 		// game-over screen.
-		if (gamem == 0 && gamef != 0 && gamef != 5 && Game_GetButton.btn[1,4]) {
+		if (gamem == 0 && gamef != 0 && gamef != 6 && Game_GetButton.btn[1,4]) {
 			soundM.sePlay(4, 0.75F);
 			pausef = !pausef;	//ポーズ切り替え
 		}
