@@ -143,16 +143,12 @@ namespace UnityEngine {
 		// Start once before a behaviour's first Update, Update for enabled behaviours on active objects,
 		// then the destroys.
 		public static void Frame() {
-			foreach (MonoBehaviour b in Live().Where(b => !b.started).ToList()) {
-				if (b.enabled && b.gameObject.activeInHierarchy) {
-					b.started = true;
-					Call(b, "Start");
-				}
+			foreach (MonoBehaviour b in Behaviours().Where(b => !b.started && Live(b))) {
+				b.started = true;
+				Call(b, "Start");
 			}
-			foreach (MonoBehaviour b in Live().Where(b => b.started).ToList()) {
-				if (b.enabled && b.gameObject.activeInHierarchy) {
-					Call(b, "Update");
-				}
+			foreach (MonoBehaviour b in Behaviours().Where(b => b.started && Live(b))) {
+				Call(b, "Update");
 			}
 			Input.mouseDown = false;
 			foreach (GameObject go in destroyed) {
@@ -166,8 +162,10 @@ namespace UnityEngine {
 			target.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(target, args);
 		}
 
-		private static IEnumerable<MonoBehaviour> Live() {
-			return objects.Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<MonoBehaviour>()).Where(b => b.enabled);
+		private static List<MonoBehaviour> Behaviours() {
+			return objects.SelectMany(o => o.GetComponents<MonoBehaviour>()).ToList();
 		}
+
+		private static bool Live(MonoBehaviour b) { return b.enabled && b.gameObject.activeInHierarchy; }
 	}
 }
