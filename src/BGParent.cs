@@ -58,6 +58,8 @@ public class BGParent : MonoBehaviour {
                 Destroy(chipGO[y * bgw + x]);
             }
         }
+        bgw = 0;
+        bgh = 0;
     }
 
     // 背景を動かす
@@ -65,10 +67,9 @@ public class BGParent : MonoBehaviour {
         float xo = transform.position.x;
         float yo = transform.position.y;
         transform.position = pos;
-        // Visibility is rechecked only when the position in hundredths changes its remainder mod
-        // 16.
-        if ((int)Mathf.Floor(xo * 100) % 16 != (int)Mathf.Floor(pos.x * 100) % 16 ||
-            (int)Mathf.Floor(yo * 100) % 16 != (int)Mathf.Floor(pos.y * 100) % 16) {
+        // Visibility is rechecked only when the position in hundredths changes.
+        if ((int)Mathf.Floor(xo * 100) != (int)Mathf.Floor(pos.x * 100) ||
+            (int)Mathf.Floor(yo * 100) != (int)Mathf.Floor(pos.y * 100)) {
             for (int y = 0; y < bgh; y ++) {
                 for (int x = 0; x < bgw; x++) {
                     float cx = transform.position.x + x * 16 * 0.01f;

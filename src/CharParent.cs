@@ -31,10 +31,12 @@ public class CharParent : MonoBehaviour {
 
     // 文字をきれいにする
     public void ClrText() {
-        // Destroy waits until frame end, so SetText in the same frame still finds these children.
+        // Destroy waits until frame end, so the children are detached at once: SetText in the same
+        // frame then makes new ones.
         foreach (Transform child in this.gameObject.transform) {
             Destroy(child.gameObject);
         }
+        transform.DetachChildren();
     }
 
     // 文字検索文字

@@ -74,6 +74,8 @@ public class PartsTests {
 		Assert.False(Shown(0, 1) || Shown(1, 0) || Shown(17, 1) || Shown(1, 27));
 		bg.PrioBG(3);
 		Assert.All(bg.transform.Cast<Transform>(), t => Assert.Equal(3, t.GetComponent<SpriteRenderer>().sortingOrder));
+		bg.ClrBG();
+		Host.Frames(1);
 		bg.ChangeScr(2, 2);
 		Host.Frames(1);
 		Assert.Equal(4, bg.transform.childCount);
@@ -90,9 +92,9 @@ public class PartsTests {
 		Assert.Equal(0.08F, second.localPosition.x, 3);
 		Assert.Equal("~B", Host.Text("text"));
 		cp.ClrText();
-		Assert.Equal(2, cp.transform.childCount);
+		cp.SetText("C", 1F, 1F, 1F);
 		Host.Frames(1);
-		Assert.Equal(0, cp.transform.childCount);
+		Assert.Equal("C", Host.Text("text"));
 	}
 
 	[Fact]

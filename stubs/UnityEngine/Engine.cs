@@ -34,6 +34,7 @@ namespace UnityEngine {
 		public string tag = "Untagged";
 		public int layer;
 		public bool activeSelf { get; private set; } = true;
+		internal bool gone;
 		public readonly Transform transform;
 		internal readonly List<Component> components = new List<Component>();
 
@@ -44,7 +45,11 @@ namespace UnityEngine {
 		}
 		public GameObject gameObject { get { return this; } }
 		public bool activeInHierarchy { get { return activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
-		public void SetActive(bool value) { activeSelf = value; }
+		// As in the engine, a destroyed object can't be used.
+		public void SetActive(bool value) {
+			if (gone) throw new System.InvalidOperationException(name + " has been destroyed");
+			activeSelf = value;
+		}
 		public T GetComponent<T>() where T : class { return components.OfType<T>().FirstOrDefault(); }
 		public T[] GetComponents<T>() where T : class { return components.OfType<T>().ToArray(); }
 		public T AddComponent<T>() where T : Component, new() {
@@ -98,6 +103,7 @@ namespace UnityEngine {
 		}
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
+		public void DetachChildren() { children.ToList().ForEach(c => c.parent = null); }
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 	}
 
@@ -153,6 +159,7 @@ namespace UnityEngine {
 			Input.mouseDown = false;
 			foreach (GameObject go in destroyed) {
 				go.transform.parent = null;
+				go.gone = true;
 				objects.Remove(go);
 			}
 			destroyed.Clear();
