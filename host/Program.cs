@@ -10,7 +10,7 @@ using UnityEngine;
 public static class Host {
 	static readonly string[] keys = { "left", "down", "right", "rotate", "pause" };
 	static readonly string[] pads = { "GPad_Left", "GPad_Down", "GPad_Right", "GPad_Rotate", "GPad_Pause" };
-	static readonly string glyphs = (string)typeof(CharParent).GetField("_decode", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+	static readonly string glyphs = (string)typeof(CharParent).GetField("fontChars", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 
 	public static int Main(string[] args) {
 		bool touch = args.Contains("--touch");

@@ -21,7 +21,7 @@ public class CharParent : MonoBehaviour {
                 go.transform.localScale = new Vector3(0.01f, 0.01f, 0.01f);
             }
             // A character not in the table gives -1.
-            int ch = _decode.IndexOf(cs);
+            int ch = fontChars.IndexOf(cs);
             CharChip cpsc = go.GetComponent<CharChip>();
             cpsc.SetChar(ch);
             go.GetComponent<SpriteRenderer>().color = new Color(tr, tg ,tb ,1.0f);
@@ -40,5 +40,5 @@ public class CharParent : MonoBehaviour {
     }
 
     // 文字検索文字
-    static string _decode = " !\"#$%&'()*+,-./0123456789:;<=>?@ABCDEFGHIJKLMNOPQRSTUVWXYZ[\\]^_`｡｢｣､･ｦｧｨｩｪｫｬｭｮｯｰｱｲｳｴｵｶｷｸｹｺｻｼｽｾｿﾀﾁﾂﾃﾄﾅﾆﾇﾈﾉﾊﾋﾌﾍﾎﾏﾐﾑﾒﾓﾔﾕﾖﾗﾘﾙﾚﾛﾜﾝﾞﾟ";
+    static string fontChars = " !\"#$%&'()*+,-./0123456789:;<=>?@ABCDEFGHIJKLMNOPQRSTUVWXYZ[\\]^_`｡｢｣､･ｦｧｨｩｪｫｬｭｮｯｰｱｲｳｴｵｶｷｸｹｺｻｼｽｾｿﾀﾁﾂﾃﾄﾅﾆﾇﾈﾉﾊﾋﾌﾍﾎﾏﾐﾑﾒﾓﾔﾕﾖﾗﾘﾙﾚﾛﾜﾝﾞﾟ";
 }
