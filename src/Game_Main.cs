@@ -33,11 +33,11 @@ public class Game_Main : Photon.MonoBehaviour {
 	public static int[,] field = new int[18,8];	//ゲーム画面のフィールド内容
 	private int rseed;	//フィールドのリセット
 	/// <summary>
-	/// Direction steps as (row, column) pairs for the four match lines: up-left, up, up-right and
+	/// Direction steps as (row, column) pairs for the four match lines: down-right, up, up-right and
 	/// right. Scanning only these four is enough because every cell is tried as a start.
 	/// </summary>
 	private int[] b_lined = new int[]{-1,1,0,1,1,1,1,0};	//ラインの方向
-	private int wansanc;	//倒しにいかない
+	private int sendrow;	//相手に送る競り上がり列数
 	private bool erasef;	//消去したブロックの有無
 	private bool dangerf;	//ピンチ
 
@@ -139,7 +139,7 @@ public class Game_Main : Photon.MonoBehaviour {
 				}
 			} else if (gamef == 1) {	//新しいブロックを出す前
 				combo = 0;
-				wansanc = 0;
+				sendrow = 0;
 				for (int i=0; i<2; i++) {
 					bln[i] = blnextn[i];
 					blockSR[i].sprite = block_Chr[bln[i]];
@@ -150,7 +150,7 @@ public class Game_Main : Photon.MonoBehaviour {
 				bly = 272F-downs;
 				blr = 0;	//回転状態・初期値は通常
 				blockTR[0].position = new Vector3(((blx-96)*0.01F),((bly-96)*0.01F),0F);
-				blockTR[1].localPosition = new Vector3(((float)(b_localbp[blr*2+1])*0.01F),((float)(b_localbp[blr*2])*0.01F),0F);
+				blockTR[1].localPosition = new Vector3((b_localbp[blr*2+1]*0.01F),(b_localbp[blr*2]*0.01F),0F);
 				for (int i=0; i<2; i++) {
 					// A 1 in 20 chance gives block 10, which is stored in the field as 11, the
 					// wildcard that ChkErase matches with any colour.
@@ -251,7 +251,7 @@ public class Game_Main : Photon.MonoBehaviour {
 						// four orientations fits.
 						do {
 							blr = (blr+1)%4;
-							blockTR[1].localPosition = new Vector3(((float)(b_localbp[blr*2+1])*0.01F),((float)(b_localbp[blr*2])*0.01F),0F);
+							blockTR[1].localPosition = new Vector3((b_localbp[blr*2+1]*0.01F),(b_localbp[blr*2]*0.01F),0F);
 						} while (field[Mathf.FloorToInt((bly+b_localbp[blr*2])/16F),Mathf.FloorToInt((blx+b_localbp[blr*2+1])/16F)] != 0);
 					}
 				} else {
@@ -318,11 +318,10 @@ public class Game_Main : Photon.MonoBehaviour {
 							// boolean grid.
 							for (int k=0; k<4; k++) {
 								if (field[i,j] != 0) {
-									int[] cp2 = new int[2];
-									cp2[0] = ChkErase(j,i,field[i,j],k);	//周りの消去チェック
-									if (cp2[0] >= 3) {
+									int run = ChkErase(j,i,field[i,j],k);	//周りの消去チェック
+									if (run >= 3) {
 										erasef = true;	//消去があった
-										for (int l=0; l<cp2[0]; l++) {	//消去情報に加える
+										for (int l=0; l<run; l++) {	//消去情報に加える
 											eraseP[i+l*b_lined[k*2],j+l*b_lined[k*2+1]] = true;
 										}
 									}
@@ -351,14 +350,14 @@ public class Game_Main : Photon.MonoBehaviour {
 								gamef = 5;
 								gamec = 11;
 							} else {
-								// wansanc counts the cleared wildcard cells (code 11, marked as
+								// sendrow counts the cleared wildcard cells (code 11, marked as
 								// 24) in this turn's chain. It is sent to the opponent as rising
 								// rows.
-								if (wansanc > 0) {
+								if (sendrow > 0) {
 									if (PhotonNetwork.player.ID == 1) {
-										GetComponent<PhotonView>().RPC("VBU",PhotonTargets.All,wansanc);
+										GetComponent<PhotonView>().RPC("VBU",PhotonTargets.All,sendrow);
 									} else {
-										GetComponent<PhotonView>().RPC("VAU",PhotonTargets.All,wansanc);
+										GetComponent<PhotonView>().RPC("VAU",PhotonTargets.All,sendrow);
 									}
 								}
 								gamef = 1;	//新しいブロックタイム！
@@ -377,7 +376,7 @@ public class Game_Main : Photon.MonoBehaviour {
 							// The value 24 is the marked form of 11, so this check must run before
 							// the clearing below sets the cell to 0.
 							if (field[i,j] == 24) {
-								wansanc++;
+								sendrow++;
 							}
 							if (13 <= field[i,j] && field[i,j] < 26) {
 								field[i,j] = 0;
@@ -413,8 +412,7 @@ public class Game_Main : Photon.MonoBehaviour {
 				if (gamec == 10) {
 					uprow--;
 					soundM.sePlay(8, 0.75F);
-					// Rows 1 to 15 shift up by one. Row 16 moves into row 17, which gets cleared
-					// or overwritten later.
+					// Rows 1 to 15 shift up by one, so row 15 overwrites row 16.
 					for (int i=15; i>=1; i--) {
 						for (int j=1; j<7; j++) {
 							field[i+1,j] = field[i,j];
