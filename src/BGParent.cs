@@ -68,8 +68,8 @@ public class BGParent : MonoBehaviour {
         float yo = transform.position.y;
         transform.position = pos;
         // Visibility is rechecked only when the position in hundredths changes.
-        if ((int)Mathf.Floor(xo * 100) != (int)Mathf.Floor(pos.x * 100) ||
-            (int)Mathf.Floor(yo * 100) != (int)Mathf.Floor(pos.y * 100)) {
+        if (Mathf.FloorToInt(xo * 100) != Mathf.FloorToInt(pos.x * 100) ||
+            Mathf.FloorToInt(yo * 100) != Mathf.FloorToInt(pos.y * 100)) {
             for (int y = 0; y < bgh; y ++) {
                 for (int x = 0; x < bgw; x++) {
                     float cx = transform.position.x + x * 16 * 0.01f;

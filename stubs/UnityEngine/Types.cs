@@ -23,7 +23,6 @@ namespace UnityEngine {
 	}
 
 	public static class Mathf {
-		public static float Floor(float f) { return (float)System.Math.Floor(f); }
 		public static int FloorToInt(float f) { return (int)System.Math.Floor(f); }
 		public static int Min(int a, int b) { return a < b ? a : b; }
 		public static float Min(float a, float b) { return a < b ? a : b; }
